@@ -171,7 +171,7 @@ public static class Time { public static float time, deltaTime, timeScale = 1; }
 
 public static class Screen { public static int width, height; }
 
-public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+public enum TouchPhase { Began, Moved, Stationary, Ended }
 
 public struct Touch { public Vector2 position; public TouchPhase phase; }
 
