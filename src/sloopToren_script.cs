@@ -13,6 +13,7 @@ public class sloopToren_script : MonoBehaviour
     public float destroyTijd = 5;
     Animator A;
     bool beweeg;
+    float stap = 0.001f;
 
     void Start()
     {
@@ -49,9 +50,9 @@ public class sloopToren_script : MonoBehaviour
         //move up and then down again to create the effect of damaging the tower
         if (beweeg == true)
         {
-            // The up and down moves cancel within the same frame, leaving the position unchanged.
-            transform.position = new Vector3(transform.position.x, transform.position.y + 0.001f);
-            transform.position = new Vector3(transform.position.x, transform.position.y - 0.001f);
+            // Up one frame, down the next.
+            transform.position = new Vector3(transform.position.x, transform.position.y + stap);
+            stap = -stap;
         }
     }
 }

@@ -22,8 +22,8 @@ public class tower_script : MonoBehaviour
 
 
     /// <summary>
-    /// Cleared every frame so OnTriggerStay2D acts on only one collider per physics step, even with
-    /// several zombies in range.
+    /// Cleared every frame so OnTriggerStay2D acts on only one zombie collider per physics step,
+    /// even with several zombies in range.
     /// </summary>
     private void Update()
     {
@@ -36,10 +36,10 @@ public class tower_script : MonoBehaviour
         {
             return;
         }
-        colliding = true;
         //check if collide with zombie or zombie's head
         if (col.tag == "Zombie" || col.tag == "hoofd")
         {
+            colliding = true;
             //body and arm tracking
             GetComponent<AudioSource>().loop = true;
             // Flips the body 180 degrees about Y to face a zombie on the left.

@@ -118,9 +118,8 @@ public class weapon_script : MonoBehaviour
             // tapped spot.
             Vector2 volgPositie = new Vector2(Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position).x, Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position).y);
             Vector2 schietPositie = new Vector2(firepoint.position.x, firepoint.position.y);
-            // Range of only 1 world unit; anything farther is not damaged even though ammo is
-            // spent.
-            RaycastHit2D hit = Physics2D.Raycast(schietPositie, volgPositie - schietPositie, 1f, watTeRaken);
+            // Ray length 100 reaches anything on screen.
+            RaycastHit2D hit = Physics2D.Raycast(schietPositie, volgPositie - schietPositie, 100f, watTeRaken);
             //check if raycast hits something
             if (hit.collider != null)
             {

@@ -23,6 +23,7 @@ public class GameTests : IDisposable
     public void TowerShootsZombieInRangeUntilItDies()
     {
         Scene scene = new Scene(0);
+        new GameObject("rock").AddComponent<Collider2D>();
         scene.Run("zombie 3 0");
         scene.Run("zombie -1 1.5");
         string state = scene.Run("wait 1");
@@ -48,6 +49,8 @@ public class GameTests : IDisposable
         Assert.Contains("ammo=0 paused=False tutorial=0 tower=True trails=3 zombies: (-2.43, 0.00) hp=40", scene.Run("tap 170 200"));
         Assert.Contains("ammo=0", scene.Run("wait 1.9"));
         Assert.Contains("ammo=6", scene.Run("wait 0.2"));
+        scene.Run("zombie -3 1.5");
+        Assert.Contains("1.50) hp=90", scene.Run("tap 100 350"));
     }
 
     [Fact]
