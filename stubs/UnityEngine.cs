@@ -255,7 +255,7 @@ public static class Physics2D
         RaycastHit2D hit = default;
         foreach (Collider2D c in PlayerLoop.Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
         {
-            Vector3 f = (Vector3)origin - c.transform.position;
+            Vector3 f = origin - c.transform.position;
             float b = f.x * d.x + f.y * d.y, k = f.x * f.x + f.y * f.y - c.radius * c.radius;
             float along = k <= 0 ? 0 : -b - MathF.Sqrt(b * b - k);
             if (along >= 0 && along <= distance)
